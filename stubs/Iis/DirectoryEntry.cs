@@ -1,0 +1,42 @@
+/*
+ * Stand-in for IIS's metabase, which these machines lack, with only what the setup steps call.
+ * The metabase is kept as folders under the current folder: IIS://localhost/W3SVC/1/Root/TasksWS
+ * is the folder IIS/localhost/W3SVC/1/Root/TasksWS, and a key is an application while it holds a
+ * file AppRoot.
+ */
+using System;
+using System.IO;
+
+namespace System.DirectoryServices
+{
+	public class DirectoryEntry
+	{
+		internal string folder;
+
+		public DirectoryEntry(string path)
+		{
+			folder = Path.Combine("IIS", path.Substring("IIS://".Length));
+		}
+
+		public DirectoryEntries Children
+		{
+			get { return new DirectoryEntries(); }
+		}
+
+		public object Invoke(string methodName, params object[] args)
+		{
+			if (methodName != "AppDelete") throw new NotSupportedException(methodName);
+			if (!Directory.Exists(folder)) throw new DirectoryNotFoundException(folder);
+			File.Delete(Path.Combine(folder, "AppRoot"));
+			return null;
+		}
+	}
+
+	public class DirectoryEntries
+	{
+		public void Remove(DirectoryEntry entry)
+		{
+			Directory.Delete(entry.folder, true);
+		}
+	}
+}
