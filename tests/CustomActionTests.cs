@@ -22,7 +22,7 @@ namespace GuidedTour2.Setup.Tests
 			string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs"));
 			tour = machine + "/Program Files/Visual Basic .NET Guided Tour/";
 			Directory.CreateDirectory(tour + "setup");
-			Directory.CreateDirectory(tour + "projects/taskmanagement/database");
+			Directory.CreateDirectory(tour + "projects");
 			File.WriteAllText(tour + "setup/guidedtour2.setup.postinstall.InstallState", "");
 			Directory.CreateDirectory(machine + "/Program Files/Internet Explorer");
 			File.Copy(stubs + "/iexplore.exe", machine + "/Program Files/Internet Explorer/iexplore.exe");
@@ -36,17 +36,13 @@ namespace GuidedTour2.Setup.Tests
 			Environment.CurrentDirectory = machine;
 		}
 
-		static string[] TaskManagementEntries()
-		{
-			return new EventLog("Application").Entries.Cast<EventLogEntry>()
-				.Where(e => e.Source == PostInstallAction.EVENT_LOG_SOURCE).Select(e => e.Message).ToArray();
-		}
-
 		[Fact]
 		public void InstallWritesTheEventSourceEntry()
 		{
 			new PostInstallAction().Install(new Hashtable());
-			Assert.Equal(new[] { "The TaskManagement event source was created successfully." }, TaskManagementEntries());
+			EventLogEntry entry = Assert.Single(new EventLog("Application").Entries.Cast<EventLogEntry>());
+			Assert.Equal(PostInstallAction.EVENT_LOG_SOURCE, entry.Source);
+			Assert.Equal("The TaskManagement event source was created successfully.", entry.Message);
 		}
 
 		[Fact]

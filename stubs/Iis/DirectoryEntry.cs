@@ -4,7 +4,6 @@
  * is the folder IIS/localhost/W3SVC/1/Root/TasksWS, and a key is an application while it holds a
  * file AppRoot.
  */
-using System;
 using System.IO;
 
 namespace System.DirectoryServices
@@ -25,7 +24,6 @@ namespace System.DirectoryServices
 
 		public object Invoke(string methodName, params object[] args)
 		{
-			if (methodName != "AppDelete") throw new NotSupportedException(methodName);
 			if (!Directory.Exists(folder)) throw new DirectoryNotFoundException(folder);
 			File.Delete(Path.Combine(folder, "AppRoot"));
 			return null;
