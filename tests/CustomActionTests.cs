@@ -72,13 +72,13 @@ namespace GuidedTour2.Setup.Tests
 		}
 
 		[Fact]
-		public void UninstallWithTheProjectsGoneSkipsTheRest()
+		public void UninstallWithTheProjectsGoneStillRemovesTheRest()
 		{
 			Directory.Delete(tour + "projects", true);
 			new UninstallAction().Uninstall(new Hashtable());
-			Assert.True(File.Exists(tour + "setup/guidedtour2.setup.postinstall.InstallState"));
-			Assert.True(File.Exists("IIS/localhost/W3SVC/1/Root/TasksWS/AppRoot"));
-			Assert.True(Directory.Exists("C/inetpub/wwwroot/TasksWS"));
+			Assert.False(File.Exists(tour + "setup/guidedtour2.setup.postinstall.InstallState"));
+			Assert.False(Directory.Exists("IIS/localhost/W3SVC/1/Root/TasksWS"));
+			Assert.False(Directory.Exists("C/inetpub/wwwroot/TasksWS"));
 		}
 
 		[Fact]

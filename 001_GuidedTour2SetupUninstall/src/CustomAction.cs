@@ -51,8 +51,8 @@ namespace GuidedTour2.Setup.Uninstall
 
 			try
 			{
-				DirectoryEntry Mydir = new DirectoryEntry("IIS://" + machineName + "/W3SVC/1/Root");
-				DirectoryEntry entry = new DirectoryEntry("IIS://" + machineName + "/W3SVC/1/Root/" + name);
+				using DirectoryEntry Mydir = new DirectoryEntry("IIS://" + machineName + "/W3SVC/1/Root");
+				using DirectoryEntry entry = new DirectoryEntry("IIS://" + machineName + "/W3SVC/1/Root/" + name);
 
 				// AppDelete drops the application setting before the entry itself is removed from
 				// its parent Root.
@@ -78,9 +78,13 @@ namespace GuidedTour2.Setup.Uninstall
 				string dir = Environment.GetEnvironmentVariable("programfiles");
 				dir = dir + @"\Visual Basic .NET Guided Tour\";
 
-				// If this throws, for example because the folder is already gone, the catch skips
-				// the remaining steps, including the web cleanup.
-				Directory.Delete(dir + "projects", true);
+				// A projects folder that is already gone or locked doesn't skip the remaining steps,
+				// including the web cleanup.
+				try
+				{
+					Directory.Delete(dir + "projects", true);
+				}
+				catch {}
 				File.Delete(dir + @"setup\guidedtour2.setup.postinstall.InstallState");
 
 				DeleteWebsite(WEB_SERVER, WEB_NAME);

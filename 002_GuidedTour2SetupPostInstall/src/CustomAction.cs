@@ -92,6 +92,7 @@ namespace GuidedTour2.Setup.PostInstall
 				iStartInfo.Arguments = pfDir + "read_me_get_started.htm";
 				iStartInfo.UseShellExecute = true;
 				System.Diagnostics.Process appProcess = System.Diagnostics.Process.Start(iStartInfo);
+				if (appProcess != null) appProcess.Dispose();
 
 				System.Diagnostics.ProcessStartInfo procInfo;
 				System.Diagnostics.Process proc;
@@ -105,8 +106,11 @@ namespace GuidedTour2.Setup.PostInstall
 				procInfo.UseShellExecute = false;
 				procInfo.RedirectStandardOutput = true;
 				procInfo.RedirectStandardError = true;
-				// Install does not wait for this cacls run before starting the next one.
+				// Install reads each cacls run's output and waits for it before going on.
 				proc = System.Diagnostics.Process.Start(procInfo);
+				proc.StandardOutput.ReadToEnd();
+				proc.WaitForExit();
+				proc.Dispose();
 
 				// Grant the aspnet account change permissions to database file.
 				procInfo = new System.Diagnostics.ProcessStartInfo();
@@ -116,14 +120,17 @@ namespace GuidedTour2.Setup.PostInstall
 				procInfo.RedirectStandardOutput = true;
 				procInfo.RedirectStandardError = true;
 				proc = System.Diagnostics.Process.Start(procInfo);
+				proc.StandardOutput.ReadToEnd();
+				proc.WaitForExit();
+				proc.Dispose();
 
 				// Create Event Log source.
 				if (CreateEventSource()) EventLog.WriteEntry(EVENT_LOG_SOURCE, "The TaskManagement event source was created successfully.");
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
 				// Rethrowing makes the setup run see the failure instead of finishing silently.
-				throw e;
+				throw;
 			}
 		}
 	}

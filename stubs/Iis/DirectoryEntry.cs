@@ -8,7 +8,7 @@ using System.IO;
 
 namespace System.DirectoryServices
 {
-	public class DirectoryEntry
+	public class DirectoryEntry : IDisposable
 	{
 		internal string folder;
 
@@ -27,6 +27,11 @@ namespace System.DirectoryServices
 			if (!Directory.Exists(folder)) throw new DirectoryNotFoundException(folder);
 			File.Delete(Path.Combine(folder, "AppRoot"));
 			return null;
+		}
+
+		// Holds no connection to release.
+		public void Dispose()
+		{
 		}
 	}
 
