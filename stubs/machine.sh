@@ -11,7 +11,7 @@ export programfiles="$PWD/Program Files" systemdrive="$PWD/C" MONO_IOMAP=all MON
 tour="Program Files/Visual Basic .NET Guided Tour"
 case "$1" in
 install)
-	dotnet build -nologo -v q -o "$tour/setup" "$stubs/../002_GuidedTour2SetupPostInstall"
+	dotnet build -nologo -v q -o "$tour/setup" "$stubs/../GuidedTour2.Setup.PostInstall"
 	mkdir -p "$tour/projects/taskmanagement/database" "Program Files/Internet Explorer" IIS/localhost/W3SVC/1/Root/TasksWS C/inetpub/wwwroot/TasksWS
 	touch "$tour/projects/taskmanagement/database/tasks.mdb" IIS/localhost/W3SVC/1/Root/TasksWS/AppRoot
 	cp "$stubs/iexplore.exe" "Program Files/Internet Explorer/"
@@ -20,7 +20,7 @@ install)
 	touch "$tour/setup/guidedtour2.setup.postinstall.InstallState"
 	;;
 uninstall)
-	dotnet build -nologo -v q -o "$tour/setup" "$stubs/../001_GuidedTour2SetupUninstall"
+	dotnet build -nologo -v q -o "$tour/setup" "$stubs/../GuidedTour2.Setup.Uninstall"
 	csharp -r:System.Configuration.Install -r:"$tour/setup/GuidedTour2.Setup.Uninstall.dll" -e 'new GuidedTour2.Setup.Uninstall.CustomAction().Uninstall(new System.Collections.Hashtable());'
 	;;
 esac
