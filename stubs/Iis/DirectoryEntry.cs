@@ -22,7 +22,7 @@ namespace System.DirectoryServices
 			get { return new DirectoryEntries(); }
 		}
 
-		public object Invoke(string methodName, params object[] args)
+		public object Invoke(string methodName)
 		{
 			if (!Directory.Exists(folder)) throw new DirectoryNotFoundException(folder);
 			File.Delete(Path.Combine(folder, "AppRoot"));
